@@ -81,7 +81,7 @@ namespace ZentaVia
         }
        
 
-        static string sha256(string randomString)
+        internal static string sha256(string randomString)
         {
             var crypt = new SHA256Managed();
             string hash = String.Empty;
