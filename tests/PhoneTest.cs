@@ -47,6 +47,16 @@ namespace ZentaVia.Tests
             return phone;
         }
 
+        protected static string AddHut(Phone phone, string address)
+        {
+            phone.Do("tap add_hut.png");
+            phone.Do("type address " + address);
+            phone.Do("type hutNumberId 7");
+            phone.Do("type actualNetNumbers 2");
+            phone.Do("type malariaDeaths 0");
+            return phone.Do("tap Enregistrer");
+        }
+
         public void Dispose() => server.Dispose();
     }
 }

@@ -63,7 +63,7 @@ namespace ZentaVia
         {
             //Check campi obbligatori
             bool campiObbligatori = true;
-            if (address.Text!= null)
+            if (!string.IsNullOrEmpty(address.Text))
             {
                 hutStructure.hut.address  = address.Text;
                 

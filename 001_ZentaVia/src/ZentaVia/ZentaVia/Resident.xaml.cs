@@ -75,7 +75,7 @@ namespace ZentaVia
                     hutStructure.residents.Remove(resident);
                     hutStructure.residents.Add(r);
                     var j = hutStructure.residents.IndexOf(r);
-                    hutStructure.residents.Move(i, j);
+                    hutStructure.residents.Move(j, i);
                 }
                 await Navigation.PopAsync();
             }
