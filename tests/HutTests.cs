@@ -54,11 +54,7 @@ namespace ZentaVia.Tests
             Assert.Contains("  0: #FFE4E4E4 Sexe : | Âge : | Description : | F | 31 | <icon_woman.png>", screen);
             Assert.Contains("  1: #FFE4E4E4 Sexe : | Âge : | Description : | M | 9 | <icon_son.png>", screen);
             phone.Do("tap icon_delete.png 1");
-            phone.Do("type address Rue 1");
-            phone.Do("type hutNumberId 7");
-            phone.Do("type actualNetNumbers 2");
-            phone.Do("type malariaDeaths 0");
-            phone.Do("tap Enregistrer");
+            SaveHut(phone, "Rue 1");
             var residents = Utils.RetriveStoredListHuts().Single().residents;
             Assert.Equal(new[] { "F31", "M50" }, residents.Select(r => r.gender + r.age));
         }

@@ -50,6 +50,11 @@ namespace ZentaVia.Tests
         protected static string AddHut(Phone phone, string address)
         {
             phone.Do("tap add_hut.png");
+            return SaveHut(phone, address);
+        }
+
+        protected static string SaveHut(Phone phone, string address)
+        {
             phone.Do("type address " + address);
             phone.Do("type hutNumberId 7");
             phone.Do("type actualNetNumbers 2");
