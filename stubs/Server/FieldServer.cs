@@ -1,9 +1,8 @@
 // Stand-in for ZentaVia's REST server (the project's own, not in this repository), on localhost:
 // POST /login checks the user code and password hash against users.json and answers the user with a new
-// sessionKey (else 401); POST /huts needs the session's Cookie (else 401) and appends each hut to
+// sessionKey, kept in sessions.txt (else 401); POST /huts needs such a session's Cookie (else 401) and appends each hut to
 // received-huts.json, a line each; GET …/version answers the newest app version it was started with.
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -17,13 +16,13 @@ namespace ZentaVia.Server
     public sealed class FieldServer : IDisposable
     {
         readonly HttpListener listener = new();
-        readonly ConcurrentDictionary<string, string> sessions = new();
-        readonly string version, received;
+        readonly string version, received, sessions;
 
         public FieldServer(string url, string version, string folder)
         {
             this.version = version;
             received = Path.Combine(folder, "received-huts.json");
+            sessions = Path.Combine(folder, "sessions.txt");
             listener.Prefixes.Add(url.TrimEnd('/') + "/");
             listener.Start();
             Task.Run(Serve);
@@ -67,18 +66,17 @@ namespace ZentaVia.Server
             if (!users.Any(u => (string)u["userCode"] == (string)user["userCode"] && (string)u["password"] == (string)user["password"]))
                 return (401, "");
             var sessionKey = Guid.NewGuid().ToString("N");
-            sessions[sessionKey] = (string)user["userCode"];
+            File.AppendAllText(sessions, $"{sessionKey} {user["userCode"]}\n");
             user["sessionKey"] = sessionKey;
             return (200, user.ToJsonString());
         }
 
         (int, string) Huts(HttpListenerRequest request, string body)
         {
-            var sessionKey = request.Cookies["sessionKey"]?.Value;
-            if (sessionKey == null || !sessions.TryGetValue(sessionKey, out var userCode) || userCode != request.Cookies["userCode"]?.Value)
+            var session = $"{request.Cookies["sessionKey"]?.Value} {request.Cookies["userCode"]?.Value}";
+            if (!File.Exists(sessions) || !File.ReadLines(sessions).Contains(session))
                 return (401, "");
-            lock (sessions)
-                File.AppendAllText(received, JsonNode.Parse(body).ToJsonString() + "\n");
+            File.AppendAllText(received, JsonNode.Parse(body).ToJsonString() + "\n");
             return (200, "");
         }
 
