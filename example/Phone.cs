@@ -2,7 +2,6 @@
 // the stand-ins, carries out the user's typed commands, and shows the page on top of the navigation stack
 // as text, one visible element a line.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;

@@ -50,7 +50,6 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-    [System.Flags]
     public enum PackageInfoFlags { }
 
     public class PackageInfo

@@ -61,9 +61,9 @@ namespace Xamarin.Essentials
 
     public class FileResult
     {
-        public FileResult(string fullPath) => FullPath = fullPath;
-        public string FullPath { get; }
-        public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(System.IO.File.OpenRead(FullPath));
+        readonly string fullPath;
+        public FileResult(string fullPath) => this.fullPath = fullPath;
+        public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(System.IO.File.OpenRead(fullPath));
     }
 
     public class MediaPickerOptions

@@ -205,7 +205,6 @@ namespace Xamarin.Forms
     {
         public static ImageSource FromFile(string file) => new FileImageSource { File = file };
         public static ImageSource FromStream(Func<Stream> stream) => new StreamImageSource { Stream = stream };
-        public static implicit operator ImageSource(string file) => FromFile(file);
     }
 
     public class FileImageSource : ImageSource
@@ -239,7 +238,6 @@ namespace Xamarin.Forms
 
     public interface INavigation
     {
-        IReadOnlyList<Page> NavigationStack { get; }
         Task PushAsync(Page page);
         Task<Page> PopAsync();
         void InsertPageBefore(Page page, Page before);
@@ -276,7 +274,6 @@ namespace Xamarin.Forms
         public Color BarBackgroundColor { get; set; }
         public Color BarTextColor { get; set; }
         public Page CurrentPage => stack[^1];
-        public IReadOnlyList<Page> NavigationStack => stack;
 
         public static void SetHasBackButton(Page page, bool value) { }
 
