@@ -18,7 +18,7 @@ namespace ZentaVia.Tests
         }
 
         [Fact]
-        public void WithoutPositionItAlertsAndEmptyMandatoryFieldsSaveNothing()
+        public void WithoutPositionItAlertsAndEmptyOrNonNumericMandatoryFieldsSaveNothing()
         {
             var phone = LoggedIn();
             Assert.Contains("! Une erreur est survenue: Impossible d'obtenir la position GPS", phone.Do("tap add_hut.png"));
@@ -29,6 +29,13 @@ namespace ZentaVia.Tests
             Assert.StartsWith("== Hutte ==", screen);
             foreach (var field in new[] { "address", "hutNumberId", "actualNetNumbers", "malariaDeaths" })
                 Assert.Contains(field + ": \"\" #7FFF0000", screen);
+            phone.Do("type hutNumberId 7a");
+            phone.Do("type actualNetNumbers 99999999999");
+            phone.Do("type malariaDeaths 0");
+            screen = phone.Do("tap Enregistrer");
+            Assert.Contains("malariaDeaths: \"0\"\n", screen);
+            Assert.Contains("hutNumberId: \"7a\" #7FFF0000", screen);
+            Assert.Contains("actualNetNumbers: \"99999999999\" #7FFF0000", screen);
             Assert.Empty(Utils.RetriveStoredListHuts());
         }
 
@@ -83,7 +90,8 @@ namespace ZentaVia.Tests
                 Utils.RetriveStoredListHuts().Select(h => $"{h.hut.address} {h.hut.description} {h.IsVisible}").OrderBy(s => s));
 
             phone.Do("tap icon_delete.png 0");
-            Assert.DoesNotContain(Utils.RetriveStoredListHuts(), h => h.hut.address == "New");
+            Assert.Equal(new[] { "Old  False", "Old copy True" },
+                Utils.RetriveStoredListHuts().Select(h => $"{h.hut.address} {h.hut.description} {h.IsVisible}").OrderBy(s => s));
         }
     }
 }

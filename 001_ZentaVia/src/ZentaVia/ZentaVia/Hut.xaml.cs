@@ -75,10 +75,10 @@ namespace ZentaVia
                 address.BackgroundColor = Color.FromHex("#7FFF0000");
             }
 
-            if (!string.IsNullOrEmpty(hutNumberId.Text))
+            if (int.TryParse(hutNumberId.Text, out int parsedHutNumberId))
             {
                 
-                    hutStructure.hut.hutNumberId = int.Parse(hutNumberId.Text);
+                    hutStructure.hut.hutNumberId = parsedHutNumberId;
                 hutNumberId.BackgroundColor = Color.FromHex("#00000000");
             }
             else
@@ -87,10 +87,10 @@ namespace ZentaVia
                 hutNumberId.BackgroundColor = Color.FromHex("#7FFF0000");
             }
             
-            if (!string.IsNullOrEmpty(actualNetNumbers.Text))
+            if (int.TryParse(actualNetNumbers.Text, out int parsedNetNumbers))
             {
                 
-                    hutStructure.hut.actualNetNumbers = int.Parse(actualNetNumbers.Text);
+                    hutStructure.hut.actualNetNumbers = parsedNetNumbers;
                 actualNetNumbers.BackgroundColor = Color.FromHex("#00000000");
             }
             else
@@ -100,10 +100,10 @@ namespace ZentaVia
 
             }
             
-            if (!string.IsNullOrEmpty(malariaDeaths.Text))
+            if (int.TryParse(malariaDeaths.Text, out int parsedMalariaDeaths))
             {
                 
-                    hutStructure.hut.malariaDeaths = int.Parse(malariaDeaths.Text);
+                    hutStructure.hut.malariaDeaths = parsedMalariaDeaths;
                 malariaDeaths.BackgroundColor = Color.FromHex("#00000000");
             }
             else
@@ -127,6 +127,7 @@ namespace ZentaVia
                 {
                     hutStructure.sentDate = DateTime.MinValue;
                     loadedList.Add(hutStructure);
+                    storedHutsList?.Add(hutStructure);
                 }
                
                 await Utils.StorageListHutsAsync((List<HutStructure>)loadedList);
