@@ -130,7 +130,7 @@ namespace ZentaVia
                     storedHutsList?.Add(hutStructure);
                 }
                
-                await Utils.StorageListHutsAsync((List<HutStructure>)loadedList);
+                await Utils.StorageListHutsAsync(loadedList);
 
                 //Ritorna alla pagina da cui siamo venuti
                 await Navigation.PopAsync();

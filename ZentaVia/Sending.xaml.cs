@@ -48,9 +48,6 @@ namespace ZentaVia
                     {
                         // Send one by one hut to the API server
                         await RestService.CallApiPostAsync("/huts", JsonConvert.SerializeObject(hs), true);
-                       
-                        // Round-trip the hut through json
-                        var dataHut = JsonConvert.DeserializeObject<HutStructure>(JsonConvert.SerializeObject(hs));
 
                         hs.sentDate = DateTime.Now;
                     }
