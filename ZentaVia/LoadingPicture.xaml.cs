@@ -20,7 +20,7 @@ namespace ZentaVia
             hutStructure = hs;
             fms = JsonConvert.DeserializeObject<ObservableCollection<FileModel>>(JsonConvert.SerializeObject(hutStructure.hutFiles));
             InitializeComponent();
-            HutStructureList.ItemsSource = fms;
+            photosList.ItemsSource = fms;
         }
 
         async void AddPhoto(object sender, EventArgs e)
